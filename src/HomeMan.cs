@@ -66,7 +66,7 @@ public class HomeMan : MonoBehaviour {
         mmuted = ml < -3 ? true : false;
         
         master.SetFloat("Music", ml);
-        if (ssfx == 0)
+        if (ssfx == 0 || !mmuted)
         {
             if (!GameObject.Find("bgs(Clone)"))
             {
@@ -343,14 +343,14 @@ public class HomeMan : MonoBehaviour {
     {
         if (mmuted)
         {
-            StopAllCoroutines();
-            StartCoroutine(fadeIn());
+            StopCoroutine("fadeOut");
+            StartCoroutine("fadeIn");
 
         }
         else
         {
-            StopAllCoroutines();
-            StartCoroutine(fadeOut());
+            StopCoroutine("fadeIn");
+            StartCoroutine("fadeOut");
         }
     }
 

@@ -102,14 +102,15 @@ namespace UnityEngine
             pending.Add(new Pending { owner = owner, method = method, at = time + delay });
         }
 
-        internal static void Start(MonoBehaviour owner, IEnumerator routine)
+        internal static void Start(MonoBehaviour owner, IEnumerator routine, string name = null)
         {
-            Step(new Pending { owner = owner, routine = routine });
+            Step(new Pending { owner = owner, routine = routine, method = name });
         }
 
-        internal static void Stop(MonoBehaviour owner)
+        // Stops the owner's coroutines that were started by this method's name.
+        internal static void Stop(MonoBehaviour owner, string name)
         {
-            pending.RemoveAll(p => p.owner == owner && p.routine != null);
+            pending.RemoveAll(p => p.owner == owner && p.routine != null && p.method == name);
         }
 
         // Runs a coroutine to its next yield: WaitForSeconds resumes it after that long, anything else next frame.
@@ -224,9 +225,15 @@ namespace UnityEngine
             Engine.Start(this, routine);
         }
 
-        public void StopAllCoroutines()
+        public void StartCoroutine(string methodName)
         {
-            Engine.Stop(this);
+            MethodInfo m = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            Engine.Start(this, (IEnumerator)m.Invoke(this, null), methodName);
+        }
+
+        public void StopCoroutine(string methodName)
+        {
+            Engine.Stop(this, methodName);
         }
     }
 

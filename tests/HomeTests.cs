@@ -84,6 +84,13 @@ public class HomeTests : PhoneTest
         Assert.Equal(0, PlayerPrefs.GetInt("Music"));
         Assert.NotNull(GameObject.Find("bgs(Clone)"));
         Assert.Equal(On, Get<Image>("MusicImage").color);
+        PlayerPrefs.SetInt("sfx", -80); // sounds off, music on: the music still plays and fades out
+        Start("Home");
+        Assert.NotNull(GameObject.Find("bgs(Clone)"));
+        Home.MusicOnf();
+        Engine.Run(1.5f);
+        Assert.Null(GameObject.Find("bgs(Clone)"));
+        Assert.DoesNotContain("NullReferenceException", Output);
     }
 
     [Fact]
