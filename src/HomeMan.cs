@@ -45,11 +45,11 @@ public class HomeMan : MonoBehaviour {
         dark = PlayerPrefs.GetInt("Dark");
         if(dark == 1)
         {
-            DarkSwImage.color = new Color32((byte)200, (byte)200, (byte)200, 255);
-            Camera.main.backgroundColor = new Color32((byte)47, (byte)47, (byte)47, 255);
+            DarkSwImage.color = new Color32(200, 200, 200, 255);
+            Camera.main.backgroundColor = new Color32(47, 47, 47, 255);
             for (int i = 0; i < txts.Length; i++)
             {
-                txts[i].color = new Color32((byte)200, (byte)200, (byte)200, 255);
+                txts[i].color = new Color32(200, 200, 200, 255);
                 if (i == 3) { i = 7; }
             }
         }
@@ -81,8 +81,8 @@ public class HomeMan : MonoBehaviour {
         }
 
 
-        sfxImage.color = ssfx == 0 ? new Color32((byte)89, (byte)89, (byte)89, 255) : new Color32((byte)168, (byte)167, (byte)165, 255);
-        MusicImage.color = !mmuted ? new Color32((byte)89, (byte)89, (byte)89, 255) : new Color32((byte)168, (byte)167, (byte)165, 255);
+        sfxImage.color = ssfx == 0 ? new Color32(89, 89, 89, 255) : new Color32(168, 167, 165, 255);
+        MusicImage.color = !mmuted ? new Color32(89, 89, 89, 255) : new Color32(168, 167, 165, 255);
 
         lang = PlayerPrefs.GetInt("LangState");
         if (lang == 1)
@@ -368,7 +368,7 @@ public class HomeMan : MonoBehaviour {
             bgm = bg.GetComponent<AudioSource>();
         }
 
-        MusicImage.color = new Color32((byte)89, (byte)89, (byte)89, 255);
+        MusicImage.color = new Color32(89, 89, 89, 255);
         float val;
         master.GetFloat("Music", out val);
         if (val <= -35)
@@ -395,7 +395,7 @@ public class HomeMan : MonoBehaviour {
         {
             val = -35;
         }
-        MusicImage.color = new Color32((byte)168, (byte)167, (byte)165, 255);
+        MusicImage.color = new Color32(168, 167, 165, 255);
         while (val > -40f)
         {
             val -= Time.deltaTime * 40;
@@ -415,7 +415,7 @@ public class HomeMan : MonoBehaviour {
         PlayerPrefs.SetInt("sfx", ssfx);
         if (ssfx == 0)
         {
-            sfxImage.color = new Color32((byte)89, (byte)89, (byte)89, 255);
+            sfxImage.color = new Color32(89, 89, 89, 255);
             if (!GameObject.Find("bgs(Clone)"))
             {
                 GameObject go1 = Instantiate(bgmPrefab, transform.position, transform.rotation);
@@ -429,7 +429,7 @@ public class HomeMan : MonoBehaviour {
         }
         else
         {
-            sfxImage.color = new Color32((byte)168, (byte)167, (byte)165, 255);
+            sfxImage.color = new Color32(168, 167, 165, 255);
         }
     }
 
@@ -439,21 +439,21 @@ public class HomeMan : MonoBehaviour {
         PlayerPrefs.SetInt("Dark", dark);
         if(dark == 0)
         {
-            DarkSwImage.color = new Color32((byte)88, (byte)88, (byte)88, 255);
-            Camera.main.backgroundColor = new Color32((byte)218, (byte)220, (byte)220, 255);
+            DarkSwImage.color = new Color32(88, 88, 88, 255);
+            Camera.main.backgroundColor = new Color32(218, 220, 220, 255);
             for (int i = 0; i < txts.Length; i++)
             {
-                txts[i].color = new Color32((byte)76, (byte)76, (byte)76, 255);
+                txts[i].color = new Color32(76, 76, 76, 255);
                 if(i == 3) { i = 7; }
             }
         }
         else
         {
-            DarkSwImage.color = new Color32((byte)200, (byte)200, (byte)200, 255);
-            Camera.main.backgroundColor = new Color32((byte)47, (byte)47, (byte)47, 255);
+            DarkSwImage.color = new Color32(200, 200, 200, 255);
+            Camera.main.backgroundColor = new Color32(47, 47, 47, 255);
             for (int i = 0; i < txts.Length; i++)
             {
-                txts[i].color = new Color32((byte)200, (byte)200, (byte)200, 255);
+                txts[i].color = new Color32(200, 200, 200, 255);
                 if (i == 3) { i = 7; }
             }
         }
