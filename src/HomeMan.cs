@@ -63,7 +63,7 @@ public class HomeMan : MonoBehaviour {
             SlideAnim.Play("LvlsOutAnim");
         }       
         else { SlideAnim.Play("LvlsInAnim"); }
-        mmuted = ml < -3 ? true : false;
+        mmuted = ml < -3;
         
         master.SetFloat("Music", ml);
         if (ssfx == 0 || !mmuted)
@@ -99,8 +99,7 @@ public class HomeMan : MonoBehaviour {
         }
 
         PlayerPrefs.SetInt("From", 0);
-        int w = comstates.Length;
-        for (int i = 0; i < w; i++)
+        for (int i = 0; i < comstates.Length; i++)
         {
             comstates[i] = PlayerPrefs.GetInt(comst[i]);
         }
@@ -326,14 +325,14 @@ public class HomeMan : MonoBehaviour {
         {
             for (int i = 0; i < ch; i++)
             {
-                txts[i].text = strgsTr[i] + string.Empty;
+                txts[i].text = strgsTr[i];
             }
         }
         else if (lang == 2)
         {
             for (int i = 0; i < ch; i++)
             {
-                txts[i].text = strgsEng[i] + string.Empty;
+                txts[i].text = strgsEng[i];
             }
         }
     }
@@ -609,8 +608,7 @@ public class HomeMan : MonoBehaviour {
 
     void InitLandscapeSupport()
     {
-        bool allowAutorotation = false;
-        allowAutorotation = AndroidRotationLockUtil.AllowAutorotation();
+        bool allowAutorotation = AndroidRotationLockUtil.AllowAutorotation();
 
         Screen.autorotateToPortrait = true;
         Screen.autorotateToPortraitUpsideDown = allowAutorotation;
