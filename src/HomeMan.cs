@@ -27,9 +27,9 @@ public class HomeMan : MonoBehaviour {
     public Image DarkSwImage;
 
     AudioSource bgm;
-    int ml, ssfx, dark;
+    int musicLevel, sfxLevel, dark;
     int lang;
-    bool Infoing, Opting, mmuted, moving;
+    bool Infoing, Opting, musicMuted, moving;
 
     private void Awake()
     {
@@ -54,19 +54,19 @@ public class HomeMan : MonoBehaviour {
             }
         }
        
-        ml = PlayerPrefs.GetInt("Music");
-        ssfx = PlayerPrefs.GetInt("sfx");
-        master.SetFloat("sfxs", ssfx);
+        musicLevel = PlayerPrefs.GetInt("Music");
+        sfxLevel = PlayerPrefs.GetInt("sfx");
+        master.SetFloat("sfxs", sfxLevel);
 
         if(PlayerPrefs.GetInt("From") == 2)
         {
             SlideAnim.Play("LvlsOutAnim");
         }       
         else { SlideAnim.Play("LvlsInAnim"); }
-        mmuted = ml < -3;
+        musicMuted = musicLevel < -3;
         
-        master.SetFloat("Music", ml);
-        if (ssfx == 0 || !mmuted)
+        master.SetFloat("Music", musicLevel);
+        if (sfxLevel == 0 || !musicMuted)
         {
             if (!GameObject.Find("bgs(Clone)"))
             {
@@ -81,8 +81,8 @@ public class HomeMan : MonoBehaviour {
         }
 
 
-        sfxImage.color = ssfx == 0 ? new Color32(89, 89, 89, 255) : new Color32(168, 167, 165, 255);
-        MusicImage.color = !mmuted ? new Color32(89, 89, 89, 255) : new Color32(168, 167, 165, 255);
+        sfxImage.color = sfxLevel == 0 ? new Color32(89, 89, 89, 255) : new Color32(168, 167, 165, 255);
+        MusicImage.color = !musicMuted ? new Color32(89, 89, 89, 255) : new Color32(168, 167, 165, 255);
 
         lang = PlayerPrefs.GetInt("LangState");
         if (lang == 1)
@@ -340,7 +340,7 @@ public class HomeMan : MonoBehaviour {
 
     public void MusicOnf()
     {
-        if (mmuted)
+        if (musicMuted)
         {
             StopCoroutine("fadeOut");
             StartCoroutine("fadeIn");
@@ -355,7 +355,7 @@ public class HomeMan : MonoBehaviour {
 
     IEnumerator fadeIn()
     {
-        mmuted = false;
+        musicMuted = false;
         if (!GameObject.Find("bgs(Clone)"))
         {
             GameObject go1 = Instantiate(bgmPrefab, transform.position, transform.rotation);
@@ -387,7 +387,7 @@ public class HomeMan : MonoBehaviour {
 
     IEnumerator fadeOut()
     {
-        mmuted = true;
+        musicMuted = true;
         float val;
         master.GetFloat("Music", out val);
         if (val <= -35)
@@ -409,10 +409,10 @@ public class HomeMan : MonoBehaviour {
 
     public void SfxOnf()
     {
-        ssfx = ssfx == 0 ? -80 : 0;
-        master.SetFloat("sfxs", ssfx);
-        PlayerPrefs.SetInt("sfx", ssfx);
-        if (ssfx == 0)
+        sfxLevel = sfxLevel == 0 ? -80 : 0;
+        master.SetFloat("sfxs", sfxLevel);
+        PlayerPrefs.SetInt("sfx", sfxLevel);
+        if (sfxLevel == 0)
         {
             sfxImage.color = new Color32(89, 89, 89, 255);
             if (!GameObject.Find("bgs(Clone)"))

@@ -22,7 +22,7 @@ public class IAPManager : MonoBehaviour, IStoreListener
     private static IStoreController m_StoreController;
     private static IExtensionProvider m_StoreExtensionProvider;
 
-    int SqSts, ra; 
+    int SqSts, removedAds; 
 
     void Start()
     {
@@ -32,8 +32,8 @@ public class IAPManager : MonoBehaviour, IStoreListener
 
     public void AdsCheck()
     {
-        ra = PlayerPrefs.GetInt("rmvd");
-        if (ra == 1)
+        removedAds = PlayerPrefs.GetInt("rmvd");
+        if (removedAds == 1)
         {
             RemoveAdsButton.SetActive(false);
             IAPpnel.SetActive(false);
@@ -130,7 +130,7 @@ public class IAPManager : MonoBehaviour, IStoreListener
     {
         
         resultText.text = string.Empty;
-        if (ra == 1)
+        if (removedAds == 1)
         {
             resultText.text = "thank you for your purchase";
         }
@@ -210,7 +210,7 @@ public class IAPManager : MonoBehaviour, IStoreListener
         {
             Debug.Log(string.Format("ProcessPurchase: PASS. Product: '{0}'", args.purchasedProduct.definition.id));
             PlayerPrefs.SetInt("rmvd", 1);
-            ra = 1;
+            removedAds = 1;
             AdsCheck();
             Debug.Log("You bought pack3!!");
             resultText.text = "purchasing completed";
@@ -226,7 +226,7 @@ public class IAPManager : MonoBehaviour, IStoreListener
             Debug.Log(string.Format("ProcessPurchase: PASS. Product: '{0}'", args.purchasedProduct.definition.id));
             PlayerPrefs.SetInt("rmvd", 1);
             PlayerPrefs.SetInt("unlock", 1);
-            ra = 1;
+            removedAds = 1;
             AdsCheck();
             Debug.Log("You bought premium");
             resultText.text = "purchasing completed";
@@ -245,7 +245,7 @@ public class IAPManager : MonoBehaviour, IStoreListener
             PlayerPrefs.SetInt("unlock", 2);
             SqSts = SqSts + 50;
             PlayerPrefs.SetInt("StSq", SqSts);
-            ra = 1;
+            removedAds = 1;
             AdsCheck();
             Debug.Log("You bought premium PLUS");
             resultText.text = "purchasing completed";
