@@ -88,8 +88,14 @@ namespace UnityEngine
 
         internal static void Send(object target, string method)
         {
-            MethodInfo m = target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            MethodInfo m = Method(target, method);
             if (m != null) { Call(target, m); }
+        }
+
+        // Finds a method by name as Unity does for messages, Invoke and StartCoroutine: public or not.
+        internal static MethodInfo Method(object target, string name)
+        {
+            return target.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
         }
 
         static void Log(Exception e)
@@ -227,8 +233,7 @@ namespace UnityEngine
 
         public void StartCoroutine(string methodName)
         {
-            MethodInfo m = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            Engine.Start(this, (IEnumerator)m.Invoke(this, null), methodName);
+            Engine.Start(this, (IEnumerator)Engine.Method(this, methodName).Invoke(this, null), methodName);
         }
 
         public void StopCoroutine(string methodName)
